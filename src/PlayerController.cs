@@ -144,13 +144,14 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity calls OnAnimatorIK each animator IK pass and will not run an IEnumerator version as a
-    /// coroutine, so the code after the yield cannot be assumed to run.
+    /// Runs as a coroutine on each animator IK pass; the flag is cleared when the press is taken, so
+    /// one press starts one interaction.
     /// </summary>
     private IEnumerator OnAnimatorIK()
     {
         if (_buttonPressed)
         {
+            _buttonPressed = false;
             Interactable interactionComponent = _interactableCollider.gameObject.GetComponent<Interactable>();
             // An exact type match, so a subclass of ButtonScript falls to the else branch and is
             // triggered without the hand animation.
@@ -183,8 +184,6 @@ public class PlayerController : MonoBehaviour
             {
                 interactionComponent.OnInteraction();
             }
-
-            _buttonPressed = false;
         }
     }
     
