@@ -371,6 +371,7 @@ public class PlayerController : MonoBehaviour
             if (_movableTransform && _movableTransform.Equals(other.transform.root))
             {
                 _movableTransform = null;
+                _swapBlocked = false;
             }
             return;
         }

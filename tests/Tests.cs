@@ -92,7 +92,7 @@ public class Jobs : IDisposable
     }
 
     [Fact]
-    public void SwapIsBlockedInsideATriggerAndWhilePulling()
+    public void SwapIsBlockedInsideATriggerAndWhilePullingOnly()
     {
         Do("click StartGame");
         WalkTo(10);
@@ -104,6 +104,9 @@ public class Jobs : IDisposable
         Assert.EndsWith("clips: ", Do("q"));
         Do("wait 60");
         Assert.Equal(6, Find("Player").layer);
+        Do("f");
+        WalkTo(33);
+        Assert.EndsWith("clips: Swap", Do("q"));
     }
 
     [Fact]
