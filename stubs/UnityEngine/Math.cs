@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float f) => new(a.x * f, a.y * f, a.z * f);
         public static Vector3 operator *(float f, Vector3 a) => a * f;
         public static Vector3 operator /(Vector3 a, float f) => new(a.x / f, a.y / f, a.z / f);
@@ -115,7 +114,7 @@ namespace UnityEngine
     {
         internal N.Matrix4x4 m;
 
-        public float this[int row, int column] { get => m[row, column]; set => m[row, column] = value; }
+        public float this[int row, int column] => m[row, column];
         public static Matrix4x4 Scale(Vector3 v) => new() { m = N.Matrix4x4.CreateScale(v.N) };
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => new() { m = a.m * b.m };
     }

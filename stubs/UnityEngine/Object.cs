@@ -88,8 +88,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public override string name => gameObject.name;
+        public string tag => gameObject.tag;
         public bool CompareTag(string other) => gameObject.CompareTag(other);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
