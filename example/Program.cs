@@ -75,8 +75,9 @@ public static class Program
     static string Status()
     {
         var player = GameObject.FindGameObjectWithTag("Player");
-        var clips = Host.All<AudioSource>().SelectMany(s => s.played).Select(c => c.name).ToList();
-        Host.All<AudioSource>().ForEach(s => s.played.Clear());
+        var sources = Host.All<AudioSource>();
+        var clips = sources.SelectMany(s => s.played).Select(c => c.name).ToList();
+        sources.ForEach(s => s.played.Clear());
         var playerText = player == null ? "no player" : $"player {player.transform.position} layer {player.layer} "
             + $"{ColorName(player.GetComponent<Renderer>().material.color)} MovementParameter "
             + player.GetComponent<Animator>().GetFloat("MovementParameter").ToString(CultureInfo.InvariantCulture);

@@ -94,13 +94,14 @@ namespace UnityEngine
         internal static void Step()
         {
             var colliders = Host.All<Collider>().Where(c => c.gameObject.activeInHierarchy).ToList();
+            var bodies = colliders.ToDictionary(c => c, c => c.body);
             foreach (var rb in Host.All<Rigidbody>().Where(r => r.gameObject.activeInHierarchy))
             {
                 if (rb.useGravity) rb.velocity += gravity * Time.deltaTime;
                 rb.transform.position += rb.velocity * Time.deltaTime;
                 var own = rb.GetComponent<Collider>();
                 if (own == null || own.isTrigger) continue;
-                foreach (var other in colliders.Where(o => !o.isTrigger && o.body != rb && !Ignored(own, o)))
+                foreach (var other in colliders.Where(o => !o.isTrigger && bodies[o] != rb && !Ignored(own, o)))
                 {
                     Bounds a = own.bounds, b = other.bounds;
                     var axis = LeastOverlap(a, b);
@@ -116,7 +117,6 @@ namespace UnityEngine
             }
 
             var boxes = colliders.ToDictionary(c => c, c => c.bounds);
-            var bodies = colliders.ToDictionary(c => c, c => c.body);
             var nowContacts = new HashSet<(Collider, Collider)>();
             var nowTriggers = new HashSet<(Collider, Collider)>();
             for (var i = 0; i < colliders.Count; i++)
