@@ -83,8 +83,8 @@ public class CameraMovement : MonoBehaviour
         else
         {
             // The camera first eases to the left border and starts following once within offset
-            // (0.2) to its right.
-            if (currentCameraPosition.x > _leftBorder && currentCameraPosition.x < (_leftBorder + offset))
+            // (0.2) of it, from either side.
+            if (Mathf.Abs(currentCameraPosition.x - _leftBorder) < offset)
             {
                 startPosition = false;
                 velocity = Vector3.zero;

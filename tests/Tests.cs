@@ -240,6 +240,15 @@ public class Jobs : IDisposable
         WalkTo(30);
         Do("wait 90");
         Assert.Equal(30, Camera.position.x, 1);
+
+        // A camera that starts left of the stop eases up to it from below and follows as well.
+        Restart();
+        Do("click StartGame");
+        Camera.position = new(0, 2, -11);
+        Do("wait 60");
+        WalkTo(30);
+        Do("wait 90");
+        Assert.Equal(30, Camera.position.x, 1);
     }
 
     [Fact]
@@ -286,7 +295,7 @@ public class Jobs : IDisposable
         Do("d 30");
         Assert.False(prompt.gameObject.activeSelf);
         Assert.Equal(1, group.alpha);
-        Near(new(1, 1, 0), prompt.localScale);
+        Near(new(1, 1, 1), prompt.localScale);
     }
 
     [Fact]
