@@ -89,8 +89,9 @@ public class VolumeManager : MonoBehaviour
 
     private void OnApplicationFocus(bool focus)
     {
-        // Saving on focus loss keeps both values stored even if no update handler ran.
-        if (!focus)
+        // Saving on focus loss keeps both values stored even if no update handler ran. The sliders
+        // are not root objects, so a scene load destroys them; their last values were stored by then.
+        if (!focus && backgroundSlider && effectsSlider)
         {
             SaveSettings();
             SaveEffects();
