@@ -15,10 +15,7 @@ public class KeyboardPrompt : MonoBehaviour {
 
 	//we'll use these for resetting the prompt
 	private float _initialAlpha;
-	/// <summary>
-	/// Stored as Vector2, so restoring drops z to 0.
-	/// </summary>
-	private Vector2 _initialScale;
+	private Vector3 _initialScale;
 
 	private void Awake() {
 		_canvasGroup = GetComponent<CanvasGroup>();

@@ -144,10 +144,16 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs as a coroutine on each animator IK pass; the flag is cleared when the press is taken, so
-    /// one press starts one interaction.
+    /// Unity calls OnAnimatorIK each animator IK pass and runs no IEnumerator version, so it starts
+    /// this as a coroutine; the flag is cleared when the press is taken, so one press starts one
+    /// interaction.
     /// </summary>
-    private IEnumerator OnAnimatorIK()
+    private void OnAnimatorIK()
+    {
+        StartCoroutine(InteractionAnimation());
+    }
+
+    private IEnumerator InteractionAnimation()
     {
         if (_buttonPressed)
         {
@@ -218,6 +224,7 @@ public class PlayerController : MonoBehaviour
         
         _ongoingSwap = false;
         _swapping = false;
+        _renderer.material.color = Color.white;
     }
 
     private void Movement()
@@ -384,7 +391,7 @@ public class PlayerController : MonoBehaviour
     
     private void OnDestroy()
     {
-        _inputMap.PlayerControls.Jump.started -= Jump;
+        _inputMap.PlayerControls.Jump.performed -= Jump;
         _inputMap.PlayerControls.Swap.started -= Swap;
         _inputMap.Disable();
     }
