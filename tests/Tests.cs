@@ -13,13 +13,13 @@ using Xunit;
 /// Each test starts the example as a player would (TitleScreen, prefs in a fresh file) and plays it
 /// with the example's own commands.
 /// </summary>
-public class Jobs : IDisposable
+public class GameTests : IDisposable
 {
     readonly string prefs = Path.GetTempFileName();
     // The level's left and right borders, moved in by the half-width the camera sees at the floor.
     static readonly float halfWidth = 10 * MathF.Tan(MathF.PI / 6) * 16 / 9, leftStop = -5 + halfWidth, rightStop = 60 - halfWidth;
 
-    public Jobs() => Restart();
+    public GameTests() => Restart();
 
     public void Dispose()
     {
