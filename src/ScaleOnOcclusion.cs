@@ -29,17 +29,16 @@ public class ScaleOnOcclusion : MonoBehaviour
                 Bounds bounds = hit.transform.gameObject.GetComponent<Renderer>().bounds;
                 
                 Vector2 topRightScreenPos = FlipsideHelper.Instance.WorldToScreenPosition(bounds.center + bounds.extents);
-                // Despite its name this is the bounds centre, so sizes and offsets are
-                // half-extents measured from the centre.
-                Vector2 bottomLeftScreenPos = FlipsideHelper.Instance.WorldToScreenPosition(bounds.center);
+                // Sizes and offsets are half-extents measured from the bounds centre.
+                Vector2 centerScreenPos = FlipsideHelper.Instance.WorldToScreenPosition(bounds.center);
                 Vector2 objectScreenSize = new Vector2(
-                    MathF.Abs(topRightScreenPos.x - bottomLeftScreenPos.x),
-                    MathF.Abs(topRightScreenPos.y - bottomLeftScreenPos.y)
+                    MathF.Abs(topRightScreenPos.x - centerScreenPos.x),
+                    MathF.Abs(topRightScreenPos.y - centerScreenPos.y)
                 );
 
                 Vector2 screenPosition = FlipsideHelper.Instance.WorldToScreenPosition(transform.position);
-                float diffX = MathF.Abs(bottomLeftScreenPos.x - screenPosition.x);
-                float diffY = MathF.Abs(bottomLeftScreenPos.y - screenPosition.y);
+                float diffX = MathF.Abs(centerScreenPos.x - screenPosition.x);
+                float diffY = MathF.Abs(centerScreenPos.y - screenPosition.y);
                 
                 // Distance inside the edge divided by epsilon, clamped to [0, _goalScale]; for
                 // example 30 px inside with an epsilon of 10 and a goal of 2 gives 2.
