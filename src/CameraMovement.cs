@@ -18,7 +18,7 @@ public class CameraMovement : MonoBehaviour
 
     private float cameraWidth;
 
-    private const float movementSpeed = 0.25f;
+    private const float smoothTime = 0.25f;
 
     private float _leftBorder;
     private float _rightBorder;
@@ -70,7 +70,7 @@ public class CameraMovement : MonoBehaviour
                     currentCameraPosition.z);
 
                 gameObject.transform.position =
-                    Vector3.SmoothDamp(gameObject.transform.position, targetPosition, ref velocity, movementSpeed);
+                    Vector3.SmoothDamp(gameObject.transform.position, targetPosition, ref velocity, smoothTime);
 
                 _previousPlayerPosition = playerPositionX;
             }
@@ -96,7 +96,7 @@ public class CameraMovement : MonoBehaviour
                     currentCameraPosition.z);
 
                 gameObject.transform.position =
-                    Vector3.SmoothDamp(gameObject.transform.position, targetPosition, ref velocity, movementSpeed);
+                    Vector3.SmoothDamp(gameObject.transform.position, targetPosition, ref velocity, smoothTime);
             }
         }
 
