@@ -253,8 +253,8 @@ public class PlayerController : MonoBehaviour
         
         // v = sqrt(2gh), applied as an impulse; with jumpHeight 2 and gravity -9.81, sqrt(39.24)
         // is about 6.26. This equals the speed only for a mass of 1.
-        var height = MathF.Sqrt(jumpHeight * -2 * Physics.gravity.y);
-        _rigidbody.AddForce(Vector3.up * height, ForceMode.Impulse);
+        var jumpVelocity = MathF.Sqrt(jumpHeight * -2 * Physics.gravity.y);
+        _rigidbody.AddForce(Vector3.up * jumpVelocity, ForceMode.Impulse);
         AudioManager.instance.PlayEffects(AudioManager.Audio.Jump);
     }
 
