@@ -1,6 +1,6 @@
 // Stand-in for Unity's Input System package (not served): one keyboard whose keys the host presses
 // and releases by name, action maps, actions bound to a key or to a 3DVector composite, their
-// started/performed/canceled events and values. No other devices, interactions, processors,
+// started/performed events and values. No other devices, interactions, processors,
 // control schemes or rebinding.
 using System;
 using System.Collections.Generic;
@@ -49,14 +49,14 @@ namespace UnityEngine.InputSystem
         }
 
         public string name { get; }
-        public event Action<CallbackContext> started, performed, canceled;
+        public event Action<CallbackContext> started, performed;
 
         static string Key(string path) => path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
 
         public CompositeSyntax AddCompositeBinding(string composite) => new(this);
 
-        /// <summary>A float reads the magnitude (a button's 0 or 1); a Vector3 the composite's sum.</summary>
-        public T ReadValue<T>() where T : struct => (T)(typeof(T) == typeof(float) ? value.magnitude : (object)value);
+        /// <summary>The composite's sum as a Vector3.</summary>
+        public T ReadValue<T>() where T : struct => (T)(object)value;
         public bool WasPressedThisFrame() => pressedFrame == Host.frameCount;
 
         public void Enable()
@@ -75,7 +75,7 @@ namespace UnityEngine.InputSystem
             foreach (var action in enabled.ToList()) action.Update();
         }
 
-        /// <summary>Leaving zero: started, performed; changing: performed; back at zero: canceled.</summary>
+        /// <summary>Leaving zero: started, performed; changing to another non-zero value: performed.</summary>
         void Update()
         {
             var before = value;
@@ -87,7 +87,7 @@ namespace UnityEngine.InputSystem
                 started?.Invoke(context);
                 performed?.Invoke(context);
             }
-            else if (value != before) (value == Vector3.zero ? canceled : performed)?.Invoke(context);
+            else if (value != before && value != Vector3.zero) performed?.Invoke(context);
         }
 
         public struct CompositeSyntax
