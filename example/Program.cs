@@ -11,10 +11,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    const string Help = "commands: KEY[+KEY...] [N] (keys a d w s q e f space escape; held N frames, default 1), "
+    static readonly string[] Keys = { "a", "d", "w", "s", "q", "e", "f", "space", "escape" };
+    static readonly string Help = $"commands: KEY[+KEY...] [N] (keys {string.Join(' ', Keys)}; held N frames, default 1), "
         + "wait N, click METHOD (StartGame, DisplayCredits, DisplaySettings, GoToTitleScreen, QuitGame), "
         + "slide music|effects VALUE, show NAME";
-    static readonly string[] Keys = { "a", "d", "w", "s", "q", "e", "f", "space", "escape" };
 
     public static void Main()
     {
@@ -44,9 +44,9 @@ public static class Program
         float value = 0;
         var countGiven = words.Length == 2 && int.TryParse(words[1], out count);
         if (words.Length == 0) return Help;
-        if (words.Length <= 2 && (words.Length == 1 || countGiven) && words[0].Split('+').All(Keys.Contains))
+        var held = words[0].Split('+');
+        if (words.Length <= 2 && (words.Length == 1 || countGiven) && held.All(Keys.Contains))
         {
-            var held = words[0].Split('+');
             foreach (var key in held) Host.Press(key);
             Run(count);
             foreach (var key in held) Host.Release(key);
